@@ -43,11 +43,11 @@ namespace _4KDiskSectorCheck
                 // Only the first three output lines are read; each is expected to end in a number
                 // after its last space.
                 string l_sDataString = p.StandardOutput.ReadLine();
-                if (!String.IsNullOrEmpty(l_sDataString.ToString())) {
+                if (!String.IsNullOrEmpty(l_sDataString)) {
                     for (int i = 0; i <= 2; i++) {
-                        // When the text after the last space is empty, no line is read, so the
-                        // next iteration tests the same line again.
-                        if (!String.IsNullOrEmpty(l_sDataString.Substring(l_sDataString.LastIndexOf(" ") + 1).ToString())) {
+                        // A missing line, or one with no text after its last space, ends the
+                        // process with -2.
+                        if (!String.IsNullOrEmpty(l_sDataString?.Substring(l_sDataString.LastIndexOf(" ") + 1).ToString())) {
                             try
                             {
                                 // Any text that does not parse as a number ends the process at
@@ -62,6 +62,11 @@ namespace _4KDiskSectorCheck
                                 System.Environment.ExitCode = -2;
                                 System.Environment.Exit(-2);
                             }
+                        }
+                        else {
+                            _result = -2;
+                            System.Environment.ExitCode = -2;
+                            System.Environment.Exit(-2);
                         }
                     }
                     // The sizes are checked in order and the first one above 4096 exits with -1;
@@ -100,6 +105,12 @@ namespace _4KDiskSectorCheck
                             #endregion
 
                         }
+                    }
+                    else {
+                        // No output, or an empty first line, does not parse either.
+                        _result = -2;
+                        System.Environment.ExitCode = -2;
+                        System.Environment.Exit(-2);
                     }
                 }
                 else {

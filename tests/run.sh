@@ -29,6 +29,18 @@ echo 'Error:  Access is denied.' > "$tmp/answer"
 "$prog" /
 check "answer that does not parse" 254 $?
 
+sizes '512 ' 4096 4096
+"$prog" /
+check "first size with a trailing space" 254 $?
+
+echo 'LogicalBytesPerSector : 512' > "$tmp/answer"
+"$prog" /
+check "answer of one line" 254 $?
+
+: > "$tmp/answer"
+"$prog" /
+check "empty answer" 254 $?
+
 "$prog"
 check "no argument" 253 $?
 
