@@ -27,7 +27,6 @@ namespace _4KDiskSectorCheck
             if (Args != null && Args.Length > 0) {
                     string l_sPath = Args[0];
                 #region controllo formato settore disco
-                ProcessStartInfo prs = new ProcessStartInfo();
                 // Quotes and a trailing backslash are stripped so the path forms exactly one
                 // quoted argument.
                 string l_sCommand = "fsinfo sectorinfo \"" + l_sPath.ToString().Replace("\"", "").TrimEnd('\\') + "\"";
