@@ -29,7 +29,7 @@ namespace _4KDiskSectorCheck
                 #region controllo formato settore disco
                 // Quotes and a trailing backslash are stripped so the path forms exactly one
                 // quoted argument.
-                string l_sCommand = "fsinfo sectorinfo \"" + l_sPath.ToString().Replace("\"", "").TrimEnd('\\') + "\"";
+                string l_sCommand = "fsinfo sectorinfo \"" + l_sPath.Replace("\"", "").TrimEnd('\\') + "\"";
                 // UseShellExecute must be false for RedirectStandardOutput to work, so fsutil's
                 // output can be read here.
                 ProcessStartInfo cmdsi = new ProcessStartInfo("fsutil", l_sCommand);
@@ -46,12 +46,12 @@ namespace _4KDiskSectorCheck
                     for (int i = 0; i <= 2; i++) {
                         // A missing line, or one with no text after its last space, ends the
                         // process with -2.
-                        if (!String.IsNullOrEmpty(l_sDataString?.Substring(l_sDataString.LastIndexOf(" ") + 1).ToString())) {
+                        if (!String.IsNullOrEmpty(l_sDataString?.Substring(l_sDataString.LastIndexOf(" ") + 1))) {
                             try
                             {
                                 // Any text that does not parse as a number ends the process at
                                 // once with -2.
-                                l_SectorBytes[i] = Convert.ToInt64(l_sDataString.Substring(l_sDataString.LastIndexOf(" ") + 1).Trim().ToString());
+                                l_SectorBytes[i] = Convert.ToInt64(l_sDataString.Substring(l_sDataString.LastIndexOf(" ") + 1).Trim());
                                 l_sDataString = p.StandardOutput.ReadLine();
                                 _result = 0;
                             }
